@@ -1,0 +1,8 @@
+namespace YoutubeCore
+{
+    public enum AudioType
+    {
+        None,
+        Aac
+    }
+}

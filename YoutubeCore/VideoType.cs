@@ -1,0 +1,7 @@
+namespace YoutubeCore
+{
+    public enum VideoType
+    {
+        Mpeg4
+    }
+}
