@@ -60,8 +60,8 @@ namespace ListViewContainer
                 IsVisibleButton = System.Windows.Visibility.Visible,
             };
 
-            // New items go to the top, so every existing row's index shifts by one. Indexes
-            // captured earlier by pending updates no longer line up with their rows.
+            // New items go to the top, so every existing row's index shifts by one. Pending
+            // updates look their row up again when they run.
             main.Items.Insert(0, item);
 
             if(_OnItemAdd != null) _OnItemAdd(item);
@@ -103,17 +103,20 @@ namespace ListViewContainer
 
                     this.main.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        // This runs later on the UI thread, so the index captured in obj[1] is
-                        // from the earlier lookup. If a row was inserted or removed in between,
-                        // this index can point at a different row.
                         lock (this.main) 
                         {
+                            // This runs later on the UI thread, after rows may have been inserted
+                            // or removed, so the row's index is taken now; a row that is gone is
+                            // left alone.
+                            int index = this.main.Items.IndexOf(item);
+                            if (index == -1) return;
+
                             // Replacing the row with a placeholder and then the item forces the
                             // ListView to rebuild the row, because ItemData raises no change
                             // notifications. Writing the same object back alone would not refresh
                             // the cells.
-                            this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                            this.main.Items[int.Parse(obj[1].ToString())] = item;
+                            this.main.Items[index] = new object();
+                            this.main.Items[index] = item;
                         }
                     }));
                 }
@@ -139,8 +142,10 @@ namespace ListViewContainer
                         {
                             lock (this.main)
                             {
-                                this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                                this.main.Items[int.Parse(obj[1].ToString())] = item;
+                                int index = this.main.Items.IndexOf(item);
+                                if (index == -1) return;
+                                this.main.Items[index] = new object();
+                                this.main.Items[index] = item;
                             }
                         })); 
                     }
@@ -159,12 +164,12 @@ namespace ListViewContainer
 
                 string str = string.Empty;
 
-                // Hours are shown only when they are nonzero. For example, 3725 s shows as
-                // "01:02:05" and 125 s as "02:05". TimeSpan.Hours drops whole days, so 90000 s
-                // shows as "01:00:00".
-                if (time.Hours != 0)
+                // Hours are shown only when they are nonzero, and include whole days. For example,
+                // 3725 s shows as "01:02:05", 125 s as "02:05" and 90000 s as "25:00:00".
+                int hours = (int)time.TotalHours;
+                if (hours != 0)
                 {
-                    str = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
+                    str = string.Format("{0:D2}:{1:D2}:{2:D2}", hours, time.Minutes, time.Seconds);
                 }
                 else
                 {
@@ -178,14 +183,17 @@ namespace ListViewContainer
                     {
                         lock (this.main)
                         {
+                            int index = this.main.Items.IndexOf(item);
+                            if (index == -1) return;
+
                             // Without reload, the same item is written back to its slot, which may
                             // not repaint the ETA text. Pass reload to force the rebuild.
                             if (reload)
                             {
-                                this.main.Items[int.Parse(obj[1].ToString())] = new object();
+                                this.main.Items[index] = new object();
                             }
 
-                            this.main.Items[int.Parse(obj[1].ToString())] = item;
+                            this.main.Items[index] = item;
                         }
                     })); 
                 }
@@ -219,8 +227,10 @@ namespace ListViewContainer
                     {
                         lock (this.main)
                         {
-                            this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                            this.main.Items[int.Parse(obj[1].ToString())] = item;
+                            int index = this.main.Items.IndexOf(item);
+                            if (index == -1) return;
+                            this.main.Items[index] = new object();
+                            this.main.Items[index] = item;
                         }
                     })); 
                 }
@@ -244,8 +254,10 @@ namespace ListViewContainer
                     {
                         lock (this.main)
                         {
-                            this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                            this.main.Items[int.Parse(obj[1].ToString())] = item;
+                            int index = this.main.Items.IndexOf(item);
+                            if (index == -1) return;
+                            this.main.Items[index] = new object();
+                            this.main.Items[index] = item;
                         }
                     }));
                 }
@@ -273,8 +285,10 @@ namespace ListViewContainer
                 {
                     lock (this.main)
                     {
-                        this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                        this.main.Items[int.Parse(obj[1].ToString())] = item;
+                        int index = this.main.Items.IndexOf(item);
+                        if (index == -1) return;
+                        this.main.Items[index] = new object();
+                        this.main.Items[index] = item;
                     }
                 })); 
             }
@@ -300,8 +314,10 @@ namespace ListViewContainer
                 {
                     lock (this.main)
                     {
-                        this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                        this.main.Items[int.Parse(obj[1].ToString())] = item;
+                        int index = this.main.Items.IndexOf(item);
+                        if (index == -1) return;
+                        this.main.Items[index] = new object();
+                        this.main.Items[index] = item;
                     }
                 })); 
             }
@@ -322,8 +338,10 @@ namespace ListViewContainer
                     {
                         lock (this.main)
                         {
-                            this.main.Items[int.Parse(obj[1].ToString())] = new object();
-                            this.main.Items[int.Parse(obj[1].ToString())] = item;
+                            int index = this.main.Items.IndexOf(item);
+                            if (index == -1) return;
+                            this.main.Items[index] = new object();
+                            this.main.Items[index] = item;
                         }
                     }));
                 }
