@@ -73,7 +73,7 @@ namespace ListViewContainer
             // up again because the row may already be gone.
             Guid guid = (Guid)((System.Windows.Shapes.Rectangle)sender).Tag;
 
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -87,7 +87,7 @@ namespace ListViewContainer
 
         public void UpdateProgress(Guid guid, int progress)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
 
             ItemData item = (ItemData)obj[0];
 
@@ -125,7 +125,7 @@ namespace ListViewContainer
 
         public void UpdateProgressString(Guid guid, string text)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null) 
@@ -155,7 +155,7 @@ namespace ListViewContainer
 
         public void UpdateETA(Guid guid, long seconds, bool reload = false)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -202,7 +202,7 @@ namespace ListViewContainer
 
         public void UpdateSize(Guid guid, long bytes)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
             
             if (item != null)
@@ -239,7 +239,7 @@ namespace ListViewContainer
 
         public void UpdateSizeFromFile(Guid guid, string fullpath)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -266,7 +266,7 @@ namespace ListViewContainer
 
         public void ConversionProcess(Guid guid, string convertingText)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -296,7 +296,7 @@ namespace ListViewContainer
 
         public void ConversionCompleted(Guid guid, string completedText)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -325,7 +325,7 @@ namespace ListViewContainer
 
         public void UpdateVisiblityButton(Guid guid, Visibility value)
         {
-            object[] obj = retFirst(guid);
+            object[] obj = FindItem(guid);
             ItemData item = (ItemData)obj[0];
 
             if (item != null)
@@ -358,9 +358,9 @@ namespace ListViewContainer
         /// Returns a pair of the matching ItemData (or null) and its index in main.Items, which is
         /// 0 when nothing is found. Callers must test the item for null before using the index.
         /// </summary>
-        private object[] retFirst(Guid guid)
+        private object[] FindItem(Guid guid)
         {
-            int c = 0;
+            int index = 0;
 
             // Any exception during enumeration, such as the collection changing under the loop or
             // a non-ItemData entry, is reported as "not found".
@@ -372,10 +372,10 @@ namespace ListViewContainer
                     {
                         if (itm.Guid == guid)
                         {
-                            return new object[] { itm, c };
+                            return new object[] { itm, index };
                         }
 
-                        c += 1;
+                        index += 1;
                     }
                 }
             }
