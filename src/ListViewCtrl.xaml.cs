@@ -78,10 +78,9 @@ namespace ListViewContainer
 
             if (item != null)
             {
-                Guid tmp_guid = item.Guid;
                 main.Items.Remove(item);
 
-                if (_OnItemRemove != null) _OnItemRemove(tmp_guid);
+                if (_OnItemRemove != null) _OnItemRemove(item.Guid);
             }
         }
 
